@@ -1,0 +1,11 @@
+namespace SmartAudio.HP
+{
+    public class GlobalConstants
+    {
+        /// <summary>
+        /// Has no members; creating an instance does nothing.
+        /// </summary>
+        public GlobalConstants()
+        { }
+    }
+}
