@@ -6,7 +6,7 @@ using SmartAudio.Core.Client;
 using SmartAudio.General.Client.MiscPage;
 using SmartAudio.General.Client.VoipPage;
 using SmartAudio.General.Client.JackHandling;
-using SmartAudio.Core.Mediator;
+using static SmartAudio.Core.Mediator;
 using CxHDAudioAPILib;
 using SmartAudio.Core.Interfaces;
 using SmartAudio.Core.Enums;
@@ -56,6 +56,41 @@ namespace SmartAudio.General
             // Zero radii give the window square corners.
             CornerRadiusX = 0;
             CornerRadiusY = 0;
+        }
+        #endregion
+
+        #region Initialization
+        /// <summary>
+        /// Creates the driver factory and everything built on it: the feature factory, the page
+        /// clients and the jack handling. The settings and the driver factory are handed to the
+        /// client manager, where the pages find them.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            _smartAudioSettings = ClientManager.Settings;
+            _modelTrace = new ModelTrace();
+            _speakerProperty = new SpeakerProperty();
+
+            _hdAudioFactory = new CxHDAudioFactory();
+            _hdAudioFactory.HeadphoneStatusChanged += OnAudioFactory_HeadphoneStatusChanged;
+            ClientManager.AudioFactory = _hdAudioFactory;
+            _audioFeatureFactory = new CxAudioFeatureFactory(_hdAudioFactory, _modelTrace, ClientManager);
+
+            _clientMixerPage = new MixerPageClient(_audioFeatureFactory);
+            _clientVoipPage = new VoipPageClient(_audioFeatureFactory);
+            _clientVoiceEffectPage = new VoiceEffectPageClient(_audioFeatureFactory);
+            _clientMiscPage = new MiscPageClient(_audioFeatureFactory);
+            _clientMixerPage.Initialize();
+            _clientVoipPage.Initialize();
+            _clientVoiceEffectPage.Initialize();
+            _clientMiscPage.Initialize();
+
+            _jackEnumerator = new AudioJackEnumerator(_hdAudioFactory);
+            ClientManager.AudioJackEnumerator = _jackEnumerator;
+            _audioJackPopupClient = new AudioJackPopupClient(_jackEnumerator);
+            _audioJackPopupHandler = new HPJackPopupHandler(_audioJackPopupClient);
+            _jackEnumeratorHandler = new JackEnumeratorHandler(_jackEnumerator, _audioJackPopupHandler.ShowPopup);
         }
         #endregion
 

@@ -6,7 +6,7 @@ using System.Windows.Markup;
 using SmartAudio.Core.Controls;
 using SmartAudio.Core.Interfaces;
 using SmartAudio.Core;
-using SmartAudio.Core.Mediator;
+using static SmartAudio.Core.Mediator;
 using System.Diagnostics;
 using CxHDAudioAPILib;
 using SmartAudio.General.Core.Resources.Themes.Templates.Controls;

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using SmartAudio.Core.Audio;
-using SmartAudio.Core.Audio.Core;
 using SmartAudio.Core.Audio.Endpoints;
 using CxHDAudioAPILib;
 using SmartAudio.Core;

@@ -350,7 +350,7 @@ namespace SmartAudio.General.Client.MiscPage
 
         private void _hyperLink_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(((Hyperlink)sender).NavigateUri.AbsoluteUri);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(((Hyperlink)sender).NavigateUri.AbsoluteUri) { UseShellExecute = true });
         }
 
 		private void JackRetasking_Click(object sender, RoutedEventArgs e)

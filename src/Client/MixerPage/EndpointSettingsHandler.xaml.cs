@@ -35,6 +35,7 @@ namespace SmartAudio.General.Client.MixerPage
         private MixerPageClient _mixerPageClient;
         public EndpointVM _vmEndpoint;
         private Action<object> _mediatorSetDefaultEndpoint;
+        private Action<object> _mediatorSetCommEndpoint;
         private Action<object> _mediatorRefreshMixerEndPoint;
         private Action<object> _mediatorMasterPlaybackSliderChanged;
         private Action<object> _mediatorMasterCaptureSliderChanged;
@@ -154,9 +155,11 @@ namespace SmartAudio.General.Client.MixerPage
             {
 
                 _mediatorSetDefaultEndpoint = param => SetDefaultEndpoint();
+                _mediatorSetCommEndpoint = param => SetCommEndpoint();
                 _mediatorRefreshMixerEndPoint = param => RefreshMixerEndPoint();
 
                 ClientManager.Instance.Mediator.Register(Messages.SetAsDeviceClientDefault, _mediatorSetDefaultEndpoint);
+                ClientManager.Instance.Mediator.Register(Messages.SetAsCommClientDefault, _mediatorSetCommEndpoint);
                 ClientManager.Instance.Mediator.Register(Messages.RefreshUI, _mediatorRefreshMixerEndPoint);
 
                 if (ClientManager.Instance.Configuration.EnableMixerPageMasterSliders)
@@ -185,6 +188,7 @@ namespace SmartAudio.General.Client.MixerPage
                 // This must follow base.Connect, which supplies AudioClient. The setter subscribes
                 // to device events and sets up the master volume control.
                 AudioEndPointItem = AudioClient as AudioEndPointClient;
+                _boost = new MicrophoneBoost(AudioEndPointItem.MasterVolumeControl);
 
                 _volumeSlider.DataContext = this;
                 _muteSpeaker.DataContext = AudioEndPointItem;
@@ -296,6 +300,7 @@ namespace SmartAudio.General.Client.MixerPage
             // Each handler is unregistered with the delegate instance stored at Connect. These
             // must be the same instances for unregistration to match.
             ClientManager.Instance.Mediator.Unregister(Messages.SetAsDeviceClientDefault, _mediatorSetDefaultEndpoint);
+            ClientManager.Instance.Mediator.Unregister(Messages.SetAsCommClientDefault, _mediatorSetCommEndpoint);
             ClientManager.Instance.Mediator.Unregister(Messages.RefreshUI, _mediatorRefreshMixerEndPoint);
 
             // These checks repeat the conditions used in Connect. Only delegates that were

@@ -2,10 +2,8 @@ using CxHDAudioAPILib;
 using System.Windows;
 
 using SmartAudio.Core;
-using SmartAudio.General.Core.Strings;
 using System.Windows.Controls;
 using SmartAudio.Localization.Properties;
-using SmartAudio.Core.Shared;
 using SmartAudio.General.Core.Resources.Themes.Templates.Controls;
 
 namespace SmartAudio.General.Client.MixerPage

@@ -5,11 +5,8 @@ using SmartAudio.Core.Audio.Endpoints;
 using System;
 using System.Windows.Controls;
 using SmartAudio.Core.Audio;
-using SmartAudio.General.Core.Strings;
 using SmartAudio.General.Core.Resources.Themes.Templates.Controls;
 using SmartAudio.Core.Client;
-using SmartAudio.Core.Interfaces.GuiUtils;
-using SmartAudio.General.Core.Localization.Utils;
 
 namespace SmartAudio.General.Client.MixerPage
 {

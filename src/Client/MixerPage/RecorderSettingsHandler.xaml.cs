@@ -5,8 +5,7 @@ using Microsoft.Win32;
 using SmartAudio.Core;
 using SmartAudio.Core.Client;
 using SmartAudio.Core.Interfaces;
-using SmartAudio.Core.Menu_SubMenu;
-using SmartAudio.Core.Mediator;
+using static SmartAudio.Core.Mediator;
 using SmartAudio.Core.WinSDKHelpers;
 using System.Windows.Threading;
 

@@ -55,7 +55,7 @@ namespace SmartAudio.General.Client.VoipPage
             return base.Initialize();
         }
 
-        public override bool OnRestoreToDefaults(Core.SmartAudioSettings smartAudioSettings)
+        public override bool OnRestoreToDefaults(SmartAudioSettings smartAudioSettings)
         {
             // Until a handler has connected, this logs a warning and returns false. The settings
             // argument is not used.

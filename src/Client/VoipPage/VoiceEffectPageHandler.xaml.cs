@@ -6,7 +6,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using SmartAudio.Core.Audio.Controls;
 using SmartAudio.Core.Client;
-using SmartAudio.Core.Audio.Localization;
 using SmartAudio.Core.WinSDKHelpers;
 using SmartAudio.Core;
 using CxHDAudioAPILib;

@@ -1,6 +1,4 @@
 using System.Windows;
-using SmartAudio.Core.Lite.Command;
-using SmartAudio.General.Core.CxAPI;
 using CxHDAudioAPILib;
 
 namespace SmartAudio.General.Client.VoipPage

@@ -27,7 +27,7 @@ namespace SmartAudio.General.Client.VoipPage
             }
         }
 
-        public Core.Audio.Endpoints.MixerSettings MixerSettings
+        public SmartAudio.Core.Audio.Endpoints.MixerSettings MixerSettings
         {
 
             get
@@ -49,7 +49,7 @@ namespace SmartAudio.General.Client.VoipPage
             try
             {
                 foreach (SmartAudio.Core.Interfaces.IAudioEndPoint endpoint
-                    in SmartAudio.Core.Audio.Endpoints.MixerSettings.EndPointEnumeratorCore.AvailableCaptureEndPoints)
+                    in MixerSettings.EndPointEnumeratorCore.AvailableCaptureEndPoints)
                 {
                     SmartAudio.Core.Client.AudioEndPointClient audioEndpoint = (SmartAudio.Core.Client.AudioEndPointClient)endpoint;
                     // Any exception in the loop, including one from this cast, ends the scan.
@@ -83,7 +83,7 @@ namespace SmartAudio.General.Client.VoipPage
             return base.Initialize();
         }
 
-        public override bool OnRestoreToDefaults(Core.SmartAudioSettings smartAudioSettings)
+        public override bool OnRestoreToDefaults(SmartAudioSettings smartAudioSettings)
         {
             // Without a connected handler this returns false and logs. The settings argument is
             // not used.
