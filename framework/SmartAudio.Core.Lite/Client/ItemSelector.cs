@@ -16,7 +16,6 @@ namespace SmartAudio.Core.Client
 
         public ItemSelector(string name, IEnumerable<KeyValuePair<TKey, TValue>> items)
         {
-            Name = name;
             if (items != null)
             {
                 foreach (KeyValuePair<TKey, TValue> item in items)
@@ -27,8 +26,6 @@ namespace SmartAudio.Core.Client
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
-
-        public string Name { get; private set; }
 
         public ObservableCollection<TKey> ItemsCollection { get; } = new ObservableCollection<TKey>();
 
