@@ -438,6 +438,9 @@ namespace SmartAudio.General.Client.MixerPage
                 AudioEndPointItem.EndPoint.DefaultEndPoint = true;
                 _mixerPageClient._clientManager.Mediator.NotifyColleagues(Messages.SetAsDeviceClientDefault, null);
             }
+
+            // The box never toggles itself: it shows the device's state through its binding.
+            e.Handled = true;
         }
 
 
@@ -467,6 +470,8 @@ namespace SmartAudio.General.Client.MixerPage
                 AudioEndPointItem.EndPoint.DefaultCommEndPoint = true;
                 _mixerPageClient._clientManager.Mediator.NotifyColleagues(Messages.SetAsCommClientDefault, null);
             }
+
+            e.Handled = true;
         }
 
         public void SetCommEndpoint()
