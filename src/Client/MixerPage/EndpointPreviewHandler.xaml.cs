@@ -76,14 +76,16 @@ namespace SmartAudio.General.Client.MixerPage
                 _audioEndpoint.OnMasterVolumeControlChanged += _audioEndpoint_OnMasterVolumeControlChanged;
 
                 // Outputs and mixer endpoints show balance and everything else shows boost; the
-                // other group stays collapsed, which makes BalanceAvailable false for inputs.
+                // other group is collapsed, which makes BalanceAvailable false for inputs.
                 if (_audioEndpoint.IsRenderEndPoint || _audioEndpoint.IsMixerEndPoint)
                 {
                     _balanceGroup.Visibility = System.Windows.Visibility.Visible;
+                    _boostGroup.Visibility = System.Windows.Visibility.Collapsed;
                 }
                 else
                 {
                     _boostGroup.Visibility = System.Windows.Visibility.Visible;
+                    _balanceGroup.Visibility = System.Windows.Visibility.Collapsed;
                 }
             }
         }
@@ -117,7 +119,7 @@ namespace SmartAudio.General.Client.MixerPage
                     if (AudioEndPointItem.IsRenderEndPoint || AudioEndPointItem.IsMixerEndPoint)
                     {
                         _channelBalance.MasterVolumeControlClass = value;
-                        _balance.Value = Channel2Slider(_channelBalance.Value);
+                        RefreshBalance();
                     }
                     else
                     {
@@ -130,9 +132,9 @@ namespace SmartAudio.General.Client.MixerPage
                         _boost.Minimum = minBoost;
                         _boost.Maximum = maxBoost;
 
-                        // A step of 0 means no ticks. A step of 1 gives a single tick at 0.
-                        // Otherwise, for example, a range of 0 to 30 with a step of 10 gives 3
-                        // ticks at 0, 10 and 20.
+                        // A step of 0 means no ticks. A step of 1 gives a single tick at the
+                        // minimum. Otherwise, for example, a range of 0 to 30 with a step of 10
+                        // gives 3 ticks at 0, 10 and 20.
                         if (0 != boostSteps)
                         {
                             double numberOfTicks;
@@ -147,7 +149,7 @@ namespace SmartAudio.General.Client.MixerPage
 
                             for (int i = 0; i < (int)numberOfTicks; i++)
                             {
-                                _boost.Ticks.Add(boostSteps * i);
+                                _boost.Ticks.Add(minBoost + boostSteps * i);
                             }
                         }
 
@@ -254,11 +256,12 @@ namespace SmartAudio.General.Client.MixerPage
             if (IsAvailableHpLimiter)
             {
                 // The checkbox ignores hit tests, so the Border's MouseDown toggles it; the
-                // binding is one-way, so the state lives here.
-                SetPreviewAsChecked = !SetPreviewAsChecked;
+                // binding is one-way, so the state lives here and changes only once the device
+                // has taken it.
                 try
                 {
-                    AudioEndPointItem.AudioFactory.DeviceIOConfig.HeadPhoneLimiter = SetPreviewAsChecked;
+                    AudioEndPointItem.AudioFactory.DeviceIOConfig.HeadPhoneLimiter = !SetPreviewAsChecked;
+                    SetPreviewAsChecked = !SetPreviewAsChecked;
 
                     // Enabling the limiter immediately pulls the volume down to the limiter
                     // threshold.

@@ -124,9 +124,10 @@ namespace SmartAudio.General.Client.MixerPage
             }
             set
             {
+                // The handlers leave the previous item before they are added to the new one, so
+                // each device event runs once, also when the same item is assigned again.
+                ReleaseAudioEndPointItem();
                 _audioEndPointItem = value;
-                // Every assignment adds the event handlers again, so assigning the same item twice
-                // makes each device event run twice.
                 MasterVolumeControl = AudioEndPointItem.EndPoint.MasterVolume as CxHDMasterVolumeControl;
                 AudioEndPointItem.OnVolumeChanged += _audioEndPointItem_OnVolumeChanged;
                 AudioEndPointItem.OnMuted += _audioEndPointItem_OnMuted;
@@ -317,7 +318,28 @@ namespace SmartAudio.General.Client.MixerPage
             {
                 ClientManager.Instance.Mediator.Unregister(Messages.GlobalMicMuteChanged, _mediatorGlobalMicMuteChanged);
             }
+
+            // The device events and the preview are released too; Connect hooks the item and
+            // makes a new preview again.
+            ReleaseAudioEndPointItem();
+            if (PreviewHandler != null)
+            {
+                PreviewHandler.Release();
+            }
             return base.Disconnect();
+        }
+
+        /// <summary>
+        /// Removes this panel's handlers from the device events of the current endpoint item.
+        /// </summary>
+        private void ReleaseAudioEndPointItem()
+        {
+            if (_audioEndPointItem != null)
+            {
+                _audioEndPointItem.OnVolumeChanged -= _audioEndPointItem_OnVolumeChanged;
+                _audioEndPointItem.OnMuted -= _audioEndPointItem_OnMuted;
+                _audioEndPointItem.OnMasterVolumeControlChanged -= _audioEndPointItem_OnMasterVolumeControlChanged;
+            }
         }
 
         public void UpdateVolumeFromMaster(MasterVolumeMute slider, bool isPlayback)
@@ -786,7 +808,7 @@ namespace SmartAudio.General.Client.MixerPage
                             try
                             {
                                 Log("SmartAudio.General.Client.MixerPage.EndpointSettingsHandler.RestoreDefaults()", Severity.Warning, "Exception error setting default volume -> " + AudioEndPointItem.DisplayName, ex);
-                                VolumeDb = (defVolume > 0) ? Math.Floor(defVolume + 0.5) : Math.Floor(defVolume - 0.5);
+                                VolumeDb = Math.Round(defVolume, MidpointRounding.AwayFromZero);
                                 Log("SmartAudio.General.Client.MixerPage.EndpointSettingsHandler.RestoreDefaults()", Severity.Warning, AudioEndPointItem.DisplayName + " Volume reset from " + defVolume + " dB to " + VolumeDb + " dB");
                             }
                             catch (Exception ex1)

@@ -273,6 +273,11 @@ namespace SmartAudio.General.Client.MixerPage
                 // Run in UI thread
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                 {
+                    // Before Connect there is no client and no list to update; Connect reads the
+                    // devices' mute state itself.
+                    if (_mixerPageClient == null)
+                        return;
+
                     bool allEndpointsMuted = true;
                     bool defaultEndpointMuted = false;
                     // Example: a value of 3 means muted and a value of 2 means unmuted.
@@ -352,8 +357,8 @@ namespace SmartAudio.General.Client.MixerPage
         ///// <param name="newState"></param>
         private void audioEndPoint_SelectionChanged(EndpointSettingsHandler sender, bool newState)
         {
-            // newState is ignored; every call is forwarded to subscribers.
-            if (OnEndPointSelectionChangedEvent != null)
+            // Only a selection is forwarded to subscribers; a deselection is ignored.
+            if (newState && OnEndPointSelectionChangedEvent != null)
                 OnEndPointSelectionChangedEvent(sender);
         }
 

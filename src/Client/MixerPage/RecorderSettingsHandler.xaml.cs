@@ -254,6 +254,11 @@ namespace SmartAudio.General.Client.MixerPage
                 // Run in UI thread
                 Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                 {
+                    // Before Connect there is no client to notify; Connect reads the devices'
+                    // mute state itself.
+                    if (_mixerPageClient == null)
+                        return;
+
                     // Unlike playback, the raw parity is sent as is, with no endpoint check.
                     bool mute = (((RegistryMonitor<int>.RegistryValueEventArgs)e).valueAfter % 2 == 1);    // If odd, then capture is muted
                     _mixerPageClient.ClientManager.Mediator.NotifyColleagues(Messages.MM_CAPTURE_UPDATE_MR_MUTE, mute);
@@ -305,8 +310,8 @@ namespace SmartAudio.General.Client.MixerPage
         /// <param name="newState"></param>
         private void audioEndPoint_SelectionChanged(EndpointSettingsHandler sender, bool newState)
         {
-            // newState is ignored; every call is forwarded.
-            if (OnEndPointSelectionChangedEvent != null)
+            // Only a selection is forwarded; a deselection is ignored.
+            if (newState && OnEndPointSelectionChangedEvent != null)
                 OnEndPointSelectionChangedEvent(sender);
         }
 
