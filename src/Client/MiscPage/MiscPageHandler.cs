@@ -104,11 +104,11 @@ namespace SmartAudio.General.Client.MiscPage
                     _selection = _languages.IndexOf("English");
                 }
 
-                // Runs the SelectedItem setter, so merely opening the page writes the locale into
-                // settings, sets OverrideCurrentLocale to true and broadcasts LocalizationChanged.
-                // If neither the locale nor "English" is in the list, _selection is -1 and this
-                // throws, which the outer catch only logs.
-                this.SelectedItem = _languages[_selection];
+                // Applies the locale shown in the list without storing it: only the user's choice
+                // in the list, through the SelectedItem setter, saves it and sets
+                // OverrideCurrentLocale. If neither the locale nor "English" is in the list,
+                // _selection is -1 and this throws, which the outer catch only logs.
+                ClientManager.Instance.CurrentLocale = _locales[_selection];
 
                 comboLangs.DataContext = this;
                 _driverVersion.Text = ((ICxHDAudioConfig)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).DeviceIOConfig).DriverVersion;
@@ -325,9 +325,9 @@ namespace SmartAudio.General.Client.MiscPage
 
         private string RunScript(string scriptText)
         {
-            // Each call opens a new runspace. If Invoke throws, Close is skipped, and the caller
-            // only logs the exception.
-            Runspace runspace = RunspaceFactory.CreateRunspace();
+            // Each call opens a new runspace. It is disposed when the method leaves, also when
+            // Invoke throws, and the caller only logs the exception.
+            using Runspace runspace = RunspaceFactory.CreateRunspace();
             runspace.Open();
 
             Pipeline pipeline = runspace.CreatePipeline();
