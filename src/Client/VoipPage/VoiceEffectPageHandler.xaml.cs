@@ -110,9 +110,8 @@ namespace SmartAudio.General.Client.VoipPage
 
         private void _privateChat_Checked(object sender, RoutedEventArgs e)
         {
-            // Each call inverts the value instead of setting it, so the result depends on how many
-            // times this has run, not on the checkbox state.
-            IsVoiceRecording = !IsVoiceRecording;
+            // Checked means the box is now on, so the value is set, not inverted.
+            IsVoiceRecording = true;
         }
         #endregion
     }

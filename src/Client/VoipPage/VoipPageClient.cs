@@ -53,8 +53,11 @@ namespace SmartAudio.General.Client.VoipPage
                 {
                     SmartAudio.Core.Client.AudioEndPointClient audioEndpoint = (SmartAudio.Core.Client.AudioEndPointClient)endpoint;
                     // Any exception in the loop, including one from this cast, ends the scan.
-                    // Later endpoints go unchecked, and the catch only logs.
+                    // Later endpoints go unchecked, and the catch only logs. An endpoint whose
+                    // device object is not a capture device is skipped.
                     CxHDAudioCaptureDevice cxHDAudioEndPoint = audioEndpoint.EndPoint as CxHDAudioCaptureDevice;
+                    if (cxHDAudioEndPoint == null)
+                        continue;
                     if (cxHDAudioEndPoint.CaptureDeviceType == CxCaptureDeviceType.CX_CAPTURE_DEVICE_TYPE_MICROPHONE ||
                         CxCaptureDeviceType.CX_CAPTURE_DEVICE_TYPE_HEADSET_MICROPHONE == cxHDAudioEndPoint.CaptureDeviceType ||
                         CxCaptureDeviceType.CX_CAPTURE_DEVICE_TYPE_HEADPHONE_MICROPHONE == cxHDAudioEndPoint.CaptureDeviceType)

@@ -156,7 +156,7 @@ namespace SmartAudio.General.Client.VoipPage
 
         // Update SSP modes.
         this.UpdateSspInfo();
-        _tbEndpointName.Text = this._VoipPage.MICAudioEndPoint.FriendlyName;
+        _tbEndpointName.Text = this._VoipPage.MICAudioEndPoint?.FriendlyName;
 
         // Check that endpoints are active and can use the mic effects.
         CheckEndPointStatus();
@@ -225,20 +225,24 @@ namespace SmartAudio.General.Client.VoipPage
       // Skip if the SSP zero mode is supported.
       if (_isSspZeroModeSupported) return;
 
+      // The mode is saved in the numbering that UpdateSspInfo reads back on the path in use, as the
+      // radio click handlers save it: the SSP status with a mic endpoint, the mode index without.
+      bool onEndpoint = this._VoipPage?.MICAudioEndPoint != null;
+
       // Update radio buttons when not using an endpoint and only clients.
       switch (value)
       {
         case GlobalDefinitions.SspValues.SSP_VALUE_VOICE:
           _radio2.IsChecked = true;
-          SettingsSspMode = 5;
+          SettingsSspMode = onEndpoint ? 5 : 2;
           break;
         case GlobalDefinitions.SspValues.SSP_VALUE_ENVIRONMENT:
           _radio3.IsChecked = true;
-          SettingsSspMode = 3;
+          SettingsSspMode = onEndpoint ? 3 : 4;
           break;
         case GlobalDefinitions.SspValues.SSP_VALUE_PERSONIZATION:
           _radio4.IsChecked = true;
-          SettingsSspMode = 4;
+          SettingsSspMode = onEndpoint ? 4 : 8;
           break;
         // A disabled value keeps the last radio and saved mode, so turning the checkbox on again
         // restores them.
@@ -247,7 +251,7 @@ namespace SmartAudio.General.Client.VoipPage
         case GlobalDefinitions.SspValues.SSP_VALUE_GENERAL:
         default:
           _radio1.IsChecked = true;
-          SettingsSspMode = 2;
+          SettingsSspMode = onEndpoint ? 2 : 1;
           break;
       }
     }
@@ -257,6 +261,10 @@ namespace SmartAudio.General.Client.VoipPage
     /// </summary>
     private void UpdateSspInfo()
     {
+      // A registry change that comes before Connect finds no page client; Connect updates the
+      // modes itself.
+      if (this._VoipPage == null) return;
+
       // If we are currently using Cyber.
       if (this._VoipPage.MICAudioEndPoint != null)
       {
