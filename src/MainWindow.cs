@@ -277,7 +277,7 @@ namespace SmartAudio.General
 
                 if (button.Tag != null && FileExist(".\\UwpLauncher.exe") == true)
                 {
-                    Process p = new Process();
+                    using Process p = new Process();
                     p.StartInfo.FileName = ".\\UwpLauncher.exe";
                     p.StartInfo.Arguments = button.Tag.ToString();
                     p.Start();
@@ -297,7 +297,7 @@ namespace SmartAudio.General
             {
                 if (FileExist(".\\UwpLauncher.exe") == true)
                 {
-                    Process p = new Process();
+                    using Process p = new Process();
                     p.StartInfo.FileName = ".\\UwpLauncher.exe";
                     // The launcher is given the URI and the package family name; an exit code of 1
                     // means installed, and any other code, or a missing launcher, means not
