@@ -9,12 +9,6 @@ using System.Linq;
 
 namespace CxHDAudioAPILib
 {
-    public interface ICxHDAudioFactory
-    {
-        ICxHDAudioConfig DeviceIOConfig { get; }
-        ICxHDAudioDirector AudioDirector { get; }
-    }
-
     public interface ICxHDAudioConfig
     {
         string DriverVersion { get; }
@@ -33,7 +27,7 @@ namespace CxHDAudioAPILib
     }
 
     /// <summary>Environment variable that gives the stand-in its ForteMedia capability ("1" or "true").</summary>
-    public class CxHDAudioFactory : ICxHDAudioFactory, ICxHDAudioConfig, ICxHDAudioDirector
+    public class CxHDAudioFactory : ICxHDAudioConfig, ICxHDAudioDirector
     {
         public const string ForteMediaVariable = "CXHDAUDIO_FORTEMEDIA";
 

@@ -111,7 +111,7 @@ namespace SmartAudio.General.Client.MiscPage
                 ClientManager.Instance.CurrentLocale = _locales[_selection];
 
                 comboLangs.DataContext = this;
-                _driverVersion.Text = ((ICxHDAudioConfig)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).DeviceIOConfig).DriverVersion;
+                _driverVersion.Text = ClientManager.Instance.AudioFactory.DeviceIOConfig.DriverVersion;
                 // The label is hidden when the driver reports no version.
                 _lableDriverVersion.Visibility = _driverVersion.Text.Equals(string.Empty) ? Visibility.Collapsed : Visibility.Visible;
 
@@ -170,7 +170,7 @@ namespace SmartAudio.General.Client.MiscPage
                     // Setting IsChecked here raises Checked, and so StreamingMode_Click. That
                     // handler then finds the mode unchanged and does not switch or prompt, but it
                     // still runs EnableTuningLoading.
-                    _cbMultiStream.IsChecked = (CxHDAudioAudioDirectorMode.CxDirectorModeConcurrent == ((ICxHDAudioDirector)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).AudioDirector).AudioDirectorMode);
+                    _cbMultiStream.IsChecked = (CxHDAudioAudioDirectorMode.CxDirectorModeConcurrent == ClientManager.Instance.AudioFactory.AudioDirector.AudioDirectorMode);
                 }
             }
             catch (Exception ex)
@@ -303,9 +303,8 @@ namespace SmartAudio.General.Client.MiscPage
                 {
                     if (actionNow)
                     {
-                        SmartAudioLog.Log("GetSA3UwpVersion()", Severity.Debug, "Found version item :" + items.ToString());
-                        rev = items.ToString();
-                        rev = rev.Replace(" ", string.Empty);
+                        SmartAudioLog.Log("GetSA3UwpVersion()", Severity.Debug, "Found version item :" + items);
+                        rev = items.Replace(" ", string.Empty);
 
                         break;
                     }
@@ -355,7 +354,7 @@ namespace SmartAudio.General.Client.MiscPage
 
 		private void JackRetasking_Click(object sender, RoutedEventArgs e)
 		{
-			AudioJackPopupClient jackPopup = ((ApplicationController)(object)_MiscPage._clientManager.ApplicationController)._audioJackPopupClient;
+			AudioJackPopupClient jackPopup = ((ApplicationController)_MiscPage.ClientManager.ApplicationController)._audioJackPopupClient;
 			if (jackPopup != null)
 			{
 				jackPopup.ShowPopupFromButton();
@@ -396,7 +395,7 @@ namespace SmartAudio.General.Client.MiscPage
                 {
                     // Tuning loading is re-enabled only while the director is in legacy mode.
                     // Called right after a switch to concurrent mode, this does nothing.
-                    if (((ICxHDAudioDirector)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).AudioDirector).AudioDirectorMode == CxHDAudioAudioDirectorMode.CxDirectorModeLegacy)
+                    if (ClientManager.Instance.AudioFactory.AudioDirector.AudioDirectorMode == CxHDAudioAudioDirectorMode.CxDirectorModeLegacy)
                     {
                         foreach (AudioEndPointClient endPointClient in _MiscPage.MixerSettings.EndPointEnumeratorCore.AvailableEndPoints)
                         {
@@ -407,14 +406,14 @@ namespace SmartAudio.General.Client.MiscPage
                                 // unchanged.
                                 if (CxCaptureDeviceType.CxCaptureDeviceType_Digital == endPointClient.CaptureDeviceType || endPointClient.CaptureDeviceType == CxCaptureDeviceType.CxCaptureDeviceType_Input)
                                 {
-                                    ((ICxHDAudioConfig)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).DeviceIOConfig).SetEnableTuningLoading(endPointClient.EndPoint.DeviceID, true);
+                                    ClientManager.Instance.AudioFactory.DeviceIOConfig.SetEnableTuningLoading(endPointClient.EndPoint.DeviceID, true);
                                 }
                             }
                             else
                             {
                                 if (endPointClient.IsRenderDevice && endPointClient.RenderDeviceType == CxRenderDeviceType.CxRenderDeviceType_Speaker)
                                 {
-                                    ((ICxHDAudioConfig)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).DeviceIOConfig).SetEnableTuningLoading(endPointClient.EndPoint.DeviceID, true);
+                                    ClientManager.Instance.AudioFactory.DeviceIOConfig.SetEnableTuningLoading(endPointClient.EndPoint.DeviceID, true);
                                 }
                             }
                         }
@@ -457,11 +456,11 @@ namespace SmartAudio.General.Client.MiscPage
 
             try
             {
-                if (((ICxHDAudioDirector)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).AudioDirector).AudioDirectorMode != mode)
+                if (ClientManager.Instance.AudioFactory.AudioDirector.AudioDirectorMode != mode)
                 {
                     try
                     {
-                        ((ICxHDAudioDirector)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).AudioDirector).AudioDirectorMode = mode;
+                        ClientManager.Instance.AudioFactory.AudioDirector.AudioDirectorMode = mode;
                         retVal = true;
                     }
                     catch (Exception ex)
@@ -469,7 +468,7 @@ namespace SmartAudio.General.Client.MiscPage
                         SmartAudioLog.Log("SetStreamingMode()", Severity.Error, "Set AudioDirectorMode failed: " + ex.Message);
                     }
 
-                    if (((ICxHDAudioDirector)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).AudioDirector).AudioDirectorMode != mode)
+                    if (ClientManager.Instance.AudioFactory.AudioDirector.AudioDirectorMode != mode)
                     {
                         // The write may have thrown or been ignored by the driver. Resyncing the
                         // checkbox is deferred to ApplicationIdle because setting IsChecked now,
@@ -480,9 +479,9 @@ namespace SmartAudio.General.Client.MiscPage
                             // Changing IsChecked here raises StreamingMode_Click again, but
                             // SetStreamingMode then finds the mode already equal and returns
                             // without showing another message.
-                            _cbMultiStream.IsChecked = (CxHDAudioAudioDirectorMode.CxDirectorModeConcurrent == ((ICxHDAudioDirector)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).AudioDirector).AudioDirectorMode);
+                            _cbMultiStream.IsChecked = (CxHDAudioAudioDirectorMode.CxDirectorModeConcurrent == ClientManager.Instance.AudioFactory.AudioDirector.AudioDirectorMode);
                             SmartAudioLog.Log("SetStreamingMode()", Severity.Warning,
-                                "Streaming Mode Not Set: " + ((ICxHDAudioDirector)((ICxHDAudioFactory)ClientManager.Instance.AudioFactory).AudioDirector).AudioDirectorMode.ToString() + " Failed to set: " + mode);
+                                "Streaming Mode Not Set: " + ClientManager.Instance.AudioFactory.AudioDirector.AudioDirectorMode.ToString() + " Failed to set: " + mode);
                         }));
                     }
 
