@@ -9,7 +9,7 @@ namespace SmartAudio.Core.Audio
     /// </summary>
     public class AudioFeatureClientModule
     {
-        public IClientManager _clientManager;
+        private IClientManager _clientManager;
 
         public AudioFeatureClientModule(string uniqueId, CxAudioFeatureFactoryBase audioFeatureFactory)
         {

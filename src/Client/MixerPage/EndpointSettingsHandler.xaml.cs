@@ -458,7 +458,7 @@ namespace SmartAudio.General.Client.MixerPage
             if (!HideCommunicationBox && AudioEndPointItem.IsPluggedIN && !AudioEndPointItem.EndPoint.DefaultEndPoint)
             {
                 AudioEndPointItem.EndPoint.DefaultEndPoint = true;
-                _mixerPageClient._clientManager.Mediator.NotifyColleagues(Messages.SetAsDeviceClientDefault, null);
+                _mixerPageClient.ClientManager.Mediator.NotifyColleagues(Messages.SetAsDeviceClientDefault, null);
             }
 
             // The box never toggles itself: it shows the device's state through its binding.
@@ -490,7 +490,7 @@ namespace SmartAudio.General.Client.MixerPage
             if (AudioEndPointItem.IsPluggedIN && !AudioEndPointItem.EndPoint.DefaultCommEndPoint)
             {
                 AudioEndPointItem.EndPoint.DefaultCommEndPoint = true;
-                _mixerPageClient._clientManager.Mediator.NotifyColleagues(Messages.SetAsCommClientDefault, null);
+                _mixerPageClient.ClientManager.Mediator.NotifyColleagues(Messages.SetAsCommClientDefault, null);
             }
 
             e.Handled = true;
@@ -707,7 +707,7 @@ namespace SmartAudio.General.Client.MixerPage
             try
             {
                 // Head Phone Limiter, show warning message
-                if (_mixerPageClient._clientManager.Configuration.EnableHPLimiterMessage &&
+                if (_mixerPageClient.ClientManager.Configuration.EnableHPLimiterMessage &&
                     IsPlaybackEndpoint &&
                     AudioEndPointItem.AudioFactory.DeviceIOConfig.get_IsHeadPhoneLimiterSupported(AudioEndPointItem.RenderDeviceType))
                 {
@@ -741,7 +741,7 @@ namespace SmartAudio.General.Client.MixerPage
             }
 
             // update master slider. Unregistered if master sliders is disabled
-            if (_mixerPageClient._clientManager.Configuration.EnableMixerPageMasterSliders)
+            if (_mixerPageClient.ClientManager.Configuration.EnableMixerPageMasterSliders)
             {
                 // This is only needed while master sliders are enabled, because nothing reads the
                 // stored value otherwise.
