@@ -52,12 +52,12 @@ namespace SmartAudio.General.Client.VoipPage
       get
       {
         // Check if the current mode is already tablet mode.
-        int dont = 0;
+        int multiMode = 0;
 
         // Read the registry to see what mode that we are currently in.
-        RegistryUtils.ReadInt32(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Services\IBMPMSVC\Transform\CurrentStatus", "MM", ref dont);
+        RegistryUtils.ReadInt32(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Services\IBMPMSVC\Transform\CurrentStatus", "MM", ref multiMode);
 
-        return (Evritra_MultiMode)dont;
+        return (Evritra_MultiMode)multiMode;
       }
     }
 
@@ -88,10 +88,10 @@ namespace SmartAudio.General.Client.VoipPage
         // Add the _regMultiMode when the MM reg value is valid so that
         // whenever user changes the 'Multi Mode' through hotkeys, we can disable
         // 'Adapative Noise Suppression' to align with UI.
-        int dont = 0;
+        int multiMode = 0;
         // The MM monitor is created only when the value can be read now, so posture changes are
         // followed only on machines that already have it.
-        if (RegistryUtils.ReadInt32(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Services\IBMPMSVC\Transform\CurrentStatus", "MM", ref dont))
+        if (RegistryUtils.ReadInt32(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Services\IBMPMSVC\Transform\CurrentStatus", "MM", ref multiMode))
         {
           _regMultiMode = new RegistryMonitor<int>(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Services\IBMPMSVC\Transform\CurrentStatus", "MM", 0);
           _regMultiMode.RegistryKeyChangedEvent += _regMultiMode_RegistryKeyChangedEvent;
@@ -636,8 +636,8 @@ namespace SmartAudio.General.Client.VoipPage
         Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
         {
           // When the driver disables all microphone effects, the whole page is greyed out.
-          bool disKB = ClientManager.Instance.AudioFactory.DeviceIOConfig.get_IsDisableMicAllEffects(this._VoipPage.MICAudioEndPoint.DeviceID);
-          this._pageContainer.IsEnabled = !disKB;
+          bool micEffectsDisabled = ClientManager.Instance.AudioFactory.DeviceIOConfig.get_IsDisableMicAllEffects(this._VoipPage.MICAudioEndPoint.DeviceID);
+          this._pageContainer.IsEnabled = !micEffectsDisabled;
         }));
       }
     }
