@@ -20,7 +20,7 @@ namespace SmartAudio.General.Client
         /// <summary>
         /// Takes the first two channels of the endpoint as its left and right channel.
         /// </summary>
-        public CxHDAudioChannelEnumeratorClass AudioChannelEmulator
+        public CxHDAudioChannelEnumeratorClass AudioChannelEnumerator
         {
             set
             {

@@ -19,14 +19,14 @@ namespace SmartAudio.General.Client
     public class ChannelInfo
     {
         #region Members
-        private CxHDAudioChannel _channel1;
+        private CxHDAudioChannel _channel;
         private ChannelType _channelType;
         #endregion
 
         #region Ctor
-        public ChannelInfo(CxHDAudioChannel channel1, ChannelType channelType)
+        public ChannelInfo(CxHDAudioChannel channel, ChannelType channelType)
         {
-            _channel1 = channel1;
+            _channel = channel;
             _channelType = channelType;
         }
         #endregion
@@ -36,11 +36,11 @@ namespace SmartAudio.General.Client
         {
             get
             {
-                return _channel1;
+                return _channel;
             }
             set
             {
-                _channel1 = value;
+                _channel = value;
             }
         }
 

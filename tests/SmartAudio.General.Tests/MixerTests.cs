@@ -27,7 +27,7 @@ namespace SmartAudio.General.Tests
         public void BalanceReadsTheChannelsAndKeepsTheLouderSideAtTheMasterVolume()
         {
             CxHDAudioRenderDevice speakers = (CxHDAudioRenderDevice)new CxHDAudioFactory().EndPoints[0];
-            ChannelBalance balance = new ChannelBalance { AudioChannelEmulator = speakers.Channels, MasterVolumeControlClass = speakers.MasterVolume };
+            ChannelBalance balance = new ChannelBalance { AudioChannelEnumerator = speakers.Channels, MasterVolumeControlClass = speakers.MasterVolume };
             speakers.MasterVolume.Volume = 80;
 
             Assert.Equal(50, balance.Value);

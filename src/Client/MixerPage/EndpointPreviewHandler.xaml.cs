@@ -91,7 +91,7 @@ namespace SmartAudio.General.Client.MixerPage
         }
 
         /// <summary>
-        /// gets/sets AudioChannelEmulator
+        /// gets/sets AudioChannelEnumerator
         /// </summary>
         public CxHDAudioChannelEnumeratorClass AudioChannelEnumerator
         {
@@ -99,7 +99,7 @@ namespace SmartAudio.General.Client.MixerPage
             set
             {
                 _audioChannelEnumerator = value;
-                _channelBalance.AudioChannelEmulator = _audioChannelEnumerator;
+                _channelBalance.AudioChannelEnumerator = _audioChannelEnumerator;
             }
         }
 
