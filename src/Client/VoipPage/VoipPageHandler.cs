@@ -416,7 +416,7 @@ namespace SmartAudio.General.Client.VoipPage
         else
         {
           // Mode indices are single bits: 1, 2, 4, 8.
-          ClientManager.Instance.AudioFactory.SspModeIndex = 1; //SSP_MODEINDEX_ONLY_MY_VOICE=1;
+          ClientManager.Instance.AudioFactory.SspModeIndex = SSP_MODEINDEX_ONLY_MY_VOICE;
           SettingsSspMode = 1;
         }
 
@@ -446,7 +446,7 @@ namespace SmartAudio.General.Client.VoipPage
         // If we are not currently using Cyber.
         else
         {
-          ClientManager.Instance.AudioFactory.SspModeIndex = 2; //SSP_MODEINDEX_NORMAL=2;
+          ClientManager.Instance.AudioFactory.SspModeIndex = SSP_MODEINDEX_NORMAL;
           SettingsSspMode = 2;
         }
 
@@ -476,7 +476,7 @@ namespace SmartAudio.General.Client.VoipPage
         // If we are not currently using Cyber.
         else
         {
-          ClientManager.Instance.AudioFactory.SspModeIndex = 4; //SSP_MODEINDEX_MULTI=4;
+          ClientManager.Instance.AudioFactory.SspModeIndex = SSP_MODEINDEX_MULTI;
           SettingsSspMode = 4;
         }
 
@@ -504,7 +504,7 @@ namespace SmartAudio.General.Client.VoipPage
         }
         else
         {
-          ClientManager.Instance.AudioFactory.SspModeIndex = 8; //SSP_MODEINDEX_VR=8;
+          ClientManager.Instance.AudioFactory.SspModeIndex = SSP_MODEINDEX_VR;
           SettingsSspMode = 8;
         }
 
@@ -537,7 +537,7 @@ namespace SmartAudio.General.Client.VoipPage
         {
           // On the index path, checking the box writes the enable flag 16 rather than a mode
           // index, and the radios are refreshed from what the factory reports.
-          var sspValue = (control.IsChecked == true) ? (uint)SSP_MODEINDEX_ENABLE : (uint)(SSP_MODEINDEX_DISABLE);
+          var sspValue = (control.IsChecked == true) ? SSP_MODEINDEX_ENABLE : SSP_MODEINDEX_DISABLE;
           ClientManager.Instance.AudioFactory.SspModeIndex = sspValue;
 
           if (SSP_MODEINDEX_ENABLE == sspValue)
