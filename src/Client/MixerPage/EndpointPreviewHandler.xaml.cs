@@ -17,7 +17,7 @@ namespace SmartAudio.General.Client.MixerPage
         #region Fields
 
         /// <summary> Device type dependency property</summary>
-        public static readonly DependencyProperty DeviceTypeProperty = DependencyProperty.Register("DeviceType", typeof(int), typeof(EndpointPreviewHandler), new PropertyMetadata((int)0));
+        public static readonly DependencyProperty DeviceTypeProperty = DependencyProperty.Register("DeviceType", typeof(int), typeof(EndpointPreviewHandler), new PropertyMetadata(0));
 
         /// <summary> set preview as checked dependency property</summary>
         public static readonly DependencyProperty SetPreviewAsCheckedProperty = DependencyProperty.Register("SetPreviewAsChecked", typeof(bool), typeof(EndpointPreviewHandler), new PropertyMetadata(false));
@@ -323,7 +323,7 @@ namespace SmartAudio.General.Client.MixerPage
             {
                 // Maps the channel value into the slider range and rounds it. For example, with a
                 // channel range of 0 to 100 and a slider range of -10 to 10, 50 maps to 0.
-                res = Math.Round(_balance.Minimum + (double)channelVal / (_channelBalance.Maximum - _channelBalance.Minimum) *
+                res = Math.Round(_balance.Minimum + channelVal / (_channelBalance.Maximum - _channelBalance.Minimum) *
                             (_balance.Maximum - _balance.Minimum));
             }
             return res;
@@ -336,7 +336,7 @@ namespace SmartAudio.General.Client.MixerPage
             {
                 // Inverse of Channel2Slider without rounding: a slider value of 0 in -10 to 10
                 // gives 50 for a channel range of 0 to 100.
-                res = (double)(sliderVal - _balance.Minimum) / (_balance.Maximum - _balance.Minimum) *
+                res = (sliderVal - _balance.Minimum) / (_balance.Maximum - _balance.Minimum) *
                             (_channelBalance.Maximum - _channelBalance.Minimum);
             }
             return res;
