@@ -61,11 +61,9 @@ namespace SmartAudio.General.Client.MixerPage
 
         #region Private Members
 
-        #region not refactored
         private bool _bAllowed = false;
         private bool _bIsShowMessage = false;
         private double _PreviousCheckVolume;
-        #endregion Private Members
 
         #endregion
         /// <summary>
